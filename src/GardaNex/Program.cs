@@ -20,6 +20,11 @@ namespace GardaNex
         /// </summary>
         static Mutex mutex = null;
         /// <summary>
+        /// Locked file held beside the mutex: Mono keeps named mutexes inside one process, so this
+        /// lock is what a second process sees.
+        /// </summary>
+        static FileStream instanceLock = null;
+        /// <summary>
         /// Default has a Logo so GetLogo can read Logo.Image without a null check.
         /// </summary>
         public static Settings.Settings Settings = new Settings.Settings() { Logo = new Logo() };
@@ -33,7 +38,7 @@ namespace GardaNex
 
             // Named mutex is the single-instance check; a second launch shows a message and exits.
             mutex = new Mutex(true, "GardaNex", out var createdNew);
-            if (!createdNew)
+            if (!createdNew || !LockInstance())
             {
                 System.Windows.Forms.MessageBox.Show("Ya hay una instancia de la aplicación ejecutándose.");
                 return;
@@ -61,6 +66,20 @@ namespace GardaNex
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
             System.Windows.Forms.Application.Run(new TorvevioPrintManager.Form1());
+        }
+
+        private static bool LockInstance()
+        {
+            try
+            {
+                instanceLock = new FileStream(Path.Combine(Path.GetTempPath(), "GardaNex.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                instanceLock.Lock(0, 1);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -1019,7 +1019,7 @@ namespace Torvevio.Printing.Core
         /// whatever the raw send reports, so false means the bytes did not reach the named printer
         /// queue.
         /// </summary>
-        public static bool OpenChashier(string printer, byte port, byte pulseWidth)
+        public static bool OpenChashier(this string printer, byte port, byte pulseWidth)
         {
             // The bytes form the ESC p drawer-kick sequence: 27 is ESC, 'p' selects the command,
             // port picks the drawer connector, and pulseWidth and 200 are the pulse on and off
