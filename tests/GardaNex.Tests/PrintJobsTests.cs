@@ -1,5 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Drawing;
+using System.IO;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
@@ -168,5 +170,34 @@ public class PrintJobsTests : IClassFixture<MainWindow>
 
         Assert.Equal(2, jobs.Length);
         Assert.All(jobs, job => Assert.Contains("Mesa 4 - T-1", Printer.Text(job)));
+    }
+
+    [Fact]
+    public void SavedLogo_IsDrawnAtItsSizeAndPlace_OnTheNextCashRegisterClose()
+    {
+        var image = Path.GetTempFileName() + ".png";
+        using (var black = new Bitmap(60, 40))
+        {
+            using (var g = Graphics.FromImage(black)) g.Clear(Color.Black);
+            black.Save(image);
+        }
+        window.OnWindow(() =>
+        {
+            window.Form.SelectLogo(image);
+            window.Form.numLogoHeight.Value = 30;
+            window.Form.cmbLogoAlignment.SelectedIndex = 2;
+            window.Form.btnSaveLogo.PerformClick();
+            return 0;
+        });
+
+        var saved = JObject.Parse(File.ReadAllText("settings.json"))["Logo"];
+        Assert.Equal(60, (int)saved["Width"]);
+        Assert.Equal(30, (int)saved["Height"]);
+        Assert.Equal(2, (int)saved["Alignment"]);
+        // On the right of an 80 mm page (285 wide, 10 from its edge): x 215 to 275, y 10 to 40.
+        var page = Printer.Page(Printer.Jobs(1, () => Printer.Post(Batch(Close)))[0]);
+        Assert.True(page.IsDark(245, 25));
+        Assert.False(page.IsDark(245, 45));
+        Assert.False(page.IsDark(200, 25));
     }
 }

@@ -628,7 +628,7 @@ namespace Torvevio.Printing.Core
             var prnWidth = printerWidth.GetPrnWidth();
             var Settings = PrintModelSettings.GetModel2(printSettings);
             var x = 10;
-            var y = Height;
+            var y = e.PrintLogo(logo, Height, prnWidth);
             var str = string.Empty;
             y++;
             str = "CIERRE DE CAJA";
