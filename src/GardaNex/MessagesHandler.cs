@@ -56,10 +56,9 @@ namespace GardaNex
 
                     foreach (var item in message.message)
                     {
-                        // A drawer opening skips the queue when nothing is queued or it targets
-                        // another printer than the current job; otherwise it waits behind that
-                        // printer's jobs.
-                        if (item.model == 5 && (!MessagesQueue.Any() || (this.message == null || item.printer != this.message.printer)))
+                        // A drawer opening skips the queue when nothing is queued for its printer;
+                        // otherwise it waits behind that printer's jobs.
+                        if (item.model == 5 && !MessagesQueue.Any(m => m.printer == item.printer))
                         {
                             this.logger.Log("Mensaje de abrir cajón recibido.");
                             if (PrinterExits(item.printer))

@@ -156,11 +156,11 @@ public class PrintJobsTests : IClassFixture<MainWindow>
         var drawer = new byte[] { 27, (byte)'p', 1, 50, 200 };
         Assert.Equal(new[] { drawer }, Printer.Jobs(1, () => Printer.Post(Batch(Drawer))));
 
-        // Once a TICKET job has printed, a drawer opening for TICKET waits behind the jobs queued with it.
-        Printer.Jobs(1, () => Printer.Post(Batch(Ticket)));
+        // Whatever printed last (here a job for another printer name), it waits behind that printer's queued jobs.
+        Printer.Jobs(1, () => Printer.Post(Batch(With(Ticket, "{'printer':'NOPE'}"))));
         var jobs = Printer.Jobs(2, () => Printer.Post(Batch(Ticket, Drawer)));
-        Assert.Contains("Mesa 4 - T-1", Printer.Text(jobs[0]));
         Assert.Equal(drawer, jobs[1]);
+        Assert.Contains("Mesa 4 - T-1", Printer.Text(jobs[0]));
     }
 
     [Fact]
