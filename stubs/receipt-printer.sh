@@ -8,8 +8,11 @@ PORT=${PRINTER_PORT:-9100}
 JOBS=${PRINTER_JOBS:-/tmp/gardanex-printer}
 mkdir -p "$JOBS"
 
-pgrep -x cupsd >/dev/null || cupsd
-for i in $(seq 50); do lpstat -r 2>/dev/null | grep -q "is running" && break; sleep 0.2; done
+for i in $(seq 50); do
+  lpstat -r 2>/dev/null | grep -q "is running" && break
+  pgrep -x cupsd >/dev/null || cupsd
+  sleep 0.2
+done
 
 if ! (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null; then
   nohup python3 - "$PORT" "$JOBS" >/dev/null 2>&1 <<'PY' &
