@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using System;
-using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -175,12 +174,7 @@ public class PrintJobsTests : IClassFixture<MainWindow>
     [Fact]
     public void SavedLogo_IsDrawnAtItsSizeAndPlace_OnTheNextCashRegisterClose()
     {
-        var image = Path.GetTempFileName() + ".png";
-        using (var black = new Bitmap(60, 40))
-        {
-            using (var g = Graphics.FromImage(black)) g.Clear(Color.Black);
-            black.Save(image);
-        }
+        var image = Printer.BlackImage(60, 40);
         window.OnWindow(() =>
         {
             window.Form.SelectLogo(image);

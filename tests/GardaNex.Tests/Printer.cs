@@ -51,5 +51,19 @@ static class Printer
         return read(output);
     }
 
+    /// <summary>
+    /// A PNG file of one black rectangle, to serve as a logo.
+    /// </summary>
+    public static string BlackImage(int width, int height)
+    {
+        var file = Path.GetTempFileName() + ".png";
+        using (var black = new Bitmap(width, height))
+        {
+            using (var g = Graphics.FromImage(black)) g.Clear(Color.Black);
+            black.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+        }
+        return file;
+    }
+
     public static bool IsDark(this Bitmap page, int x, int y) => page.GetPixel(x, y).GetBrightness() < 0.5;
 }

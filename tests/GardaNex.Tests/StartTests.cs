@@ -68,7 +68,7 @@ public class StartTests
     {
         var withLogo = Folder();
         var empty = Folder();
-        var png = Convert.ToBase64String(File.ReadAllBytes(MakeLogo()));
+        var png = Convert.ToBase64String(File.ReadAllBytes(Printer.BlackImage(40, 40)));
         File.WriteAllText(Path.Combine(withLogo, "settings.json"), "{'Logo':{'Image':'" + png + "','Alignment':0,'Width':40,'Height':40}}");
         File.WriteAllText(Path.Combine(empty, "settings.json"), "");
 
@@ -86,16 +86,5 @@ public class StartTests
                 finally { program.Kill(); program.WaitForExit(); }
             }
         }
-    }
-
-    static string MakeLogo()
-    {
-        var file = Path.GetTempFileName();
-        using (var black = new System.Drawing.Bitmap(40, 40))
-        {
-            using (var g = System.Drawing.Graphics.FromImage(black)) g.Clear(System.Drawing.Color.Black);
-            black.Save(file, System.Drawing.Imaging.ImageFormat.Png);
-        }
-        return file;
     }
 }
