@@ -31,13 +31,8 @@ namespace GardaNex
         {
             if (bytes == null) return null;
 
-            using (MemoryStream tw = new MemoryStream(bytes))
-            {
-                // GDI+ needs the stream alive for the image's lifetime, and this one is disposed
-                // on return, so later use of the image can fail.
-                return Image.FromStream(tw);
-            }
-
+            // GDI+ needs the stream alive for the image's lifetime, so it is left open.
+            return Image.FromStream(new MemoryStream(bytes));
         }
     }
 }

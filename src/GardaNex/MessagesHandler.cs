@@ -100,12 +100,12 @@ namespace GardaNex
                 {
                     try
                     {
-                        if (MessagesQueue.Any())
+                        if (MessagesQueue.Count > 0)
                         {
                             MessageQueueOnProssess = true;
                             this.logger.Log("Procesando cola de impresión");
 
-                            while (MessagesQueue.Any())
+                            while (MessagesQueue.Count > 0)
                             {
                                 // Taken per message so new batches can be enqueued between prints.
                                 semaphore.Wait();
@@ -127,7 +127,7 @@ namespace GardaNex
                             this.logger.Log("Cola de impresión procesada.");
                             this.logger.Log("En espera de nuevos trabajos de impresión..");
                             // Stays true if items arrived after the inner loop ended.
-                            MessageQueueOnProssess = MessagesQueue.Any();
+                            MessageQueueOnProssess = MessagesQueue.Count > 0;
                         }
                     }
                     catch (Exception ex)
@@ -242,7 +242,8 @@ namespace GardaNex
                     Alignment = Program.Settings.Logo.Alignment,
                 };
                 // Resize uses the stored size, so a zero Width or Height throws here.
-                logo.Image = Program.Settings.Logo.Image.GetImage().Resize((int)logo.Width, (int)logo.Height);
+                using (var image = Program.Settings.Logo.Image.GetImage())
+                    logo.Image = image.Resize((int)logo.Width, (int)logo.Height);
             }
 
             return logo;

@@ -95,7 +95,7 @@ public class PrintJobsTests : IClassFixture<MainWindow>
     [Fact]
     public void Model1_PrintsTheOrderTicket_GroupedOrNot()
     {
-        var grouped = With(Ticket, "{'data':{'serial':'T-2','products_groups':[{'group':'Entrantes','products':[{'name':'Croquetas','qty':3}]},{'group':'Vacío','products':[]}]}}");
+        var grouped = With(Ticket, "{'data':{'serial':'T-2','products_groups':[{'group':'Entrantes','products':[{'name':'Croquetas','qty':3}]},{'group':'Vacío','products':[]},{'group':'Sin','products':null}]}}");
         var noSettings = With(Ticket, "{'data':{'serial':'T-3'},'printSettings':null}");
         var pages = Printer.Jobs(3, () => Printer.Post(Batch(Ticket, grouped, noSettings)));
 

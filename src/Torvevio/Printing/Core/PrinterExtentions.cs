@@ -62,7 +62,7 @@ namespace Torvevio.Printing.Core
         /// Holds the fonts and brush for one ticket layout. Fonts that a model's factory does not
         /// set stay null, so a layout must only use the fonts its own factory fills in.
         /// </summary>
-        private class PrintModelSettings
+        private class PrintModelSettings : IDisposable
         {
             public Font HeaderFont;
             public Font BodyFont;
@@ -72,6 +72,13 @@ namespace Torvevio.Printing.Core
             public Font HeaderFont3;
             public Brush Brush = Brushes.Black;
             public Font printFont_raya;
+
+            public void Dispose()
+            {
+                foreach (var font in new[] { HeaderFont, BodyFont, TotalFont, TaxesFont, HeaderFont2, HeaderFont3, printFont_raya })
+                    font?.Dispose();
+            }
+
             public static PrintModelSettings GetModel1(PrintSettings printSettings)
             {
                 return new PrintModelSettings()
@@ -192,7 +199,7 @@ namespace Torvevio.Printing.Core
                 printSettings.show_total_price = false;
             }
             int prnWidth = printerWidth.GetPrnWidth();
-            var Settings = PrintModelSettings.GetModel1(printSettings);
+            using var Settings = PrintModelSettings.GetModel1(printSettings);
             int y = 100;
             var str = string.Empty;
 
@@ -206,7 +213,7 @@ namespace Torvevio.Printing.Core
 
                 str = data.created_at.ToString() ?? "";
                 e.Graphics.DrawString(str, Settings.HeaderFont2, Settings.Brush, new Rectangle(0, y, prnWidth, 0), stringFormats.stringFormat_center);
-                y += GetStringHeigth(e.Graphics, str, Settings.HeaderFont, prnWidth, stringFormats.stringFormat_center);
+                y += GetStringHeigth(e.Graphics, str, Settings.HeaderFont2, prnWidth, stringFormats.stringFormat_center);
             }
             else
             {
@@ -218,7 +225,7 @@ namespace Torvevio.Printing.Core
             {
                 var worker_name = data.headerData.worker_name ?? "";
                 e.Graphics.DrawString(worker_name, Settings.HeaderFont2, Settings.Brush, new Rectangle(0, y, prnWidth, 0), stringFormats.stringFormat_center);
-                y += GetStringHeigth(e.Graphics, worker_name, Settings.HeaderFont, prnWidth, stringFormats.stringFormat_center);
+                y += GetStringHeigth(e.Graphics, worker_name, Settings.HeaderFont2, prnWidth, stringFormats.stringFormat_center);
             }
 
             // productos
@@ -284,7 +291,7 @@ namespace Torvevio.Printing.Core
             if (printSettings == null)
                 printSettings = GetDefaultPrintSettings();
             
-            var Settings = PrintModelSettings.GetModel2(printSettings);
+            using var Settings = PrintModelSettings.GetModel2(printSettings);
             int y = Height;
             string str = string.Empty;
 
@@ -465,12 +472,13 @@ namespace Torvevio.Printing.Core
         private static int PrintRaya(PrintPageEventArgs e, PrintModelSettings Settings, int y, int prnWidth, int x = 3)
         {
             StringFormat stringFormatLeft = stringFormats.stringFormat_left;
-            return e.PrintRaya(Settings, y, prnWidth, stringFormatLeft, 0, 3);
+            return e.PrintRaya(Settings, y, prnWidth, stringFormatLeft, 0, x);
         }
 
         private static int PrintRaya(this PrintPageEventArgs e, PrintModelSettings Settings, int y, int prnWidth, StringFormat stringFormat, float vshift, int x = 3)
         {
-            e.Graphics.DrawLine(new Pen(Settings.Brush), new PointF(x, y), new PointF(prnWidth, y));
+            using (var pen = new Pen(Settings.Brush))
+                e.Graphics.DrawLine(pen, new PointF(x, y), new PointF(prnWidth, y));
             return 15;
         }
 
@@ -487,7 +495,7 @@ namespace Torvevio.Printing.Core
             var iva = ivaData.iva.ToString().Replace(".", ",");
             var str = "IVA: (" + iva + "%) " + impo + " Base impo: " + Base;
             e.Graphics.DrawString(str, Settings.TaxesFont, Settings.Brush, new RectangleF(0, y, prnWidth, 0), stringFormats.stringFormat_center);
-            return GetStringHeigth(e.Graphics, str, Settings.HeaderFont, prnWidth, stringFormats.stringFormat_center, 0);
+            return GetStringHeigth(e.Graphics, str, Settings.TaxesFont, prnWidth, stringFormats.stringFormat_center, 0);
         }
 
         /// <summary>
@@ -517,7 +525,7 @@ namespace Torvevio.Printing.Core
             if (printSettings == null)
                 printSettings = GetDefaultPrintSettings();
             int prnWidth = printerWidth.GetPrnWidth();
-            var Settings = PrintModelSettings.GetModel3(printSettings);
+            using var Settings = PrintModelSettings.GetModel3(printSettings);
             int y = Height;
             y = e.PrintLogo(logo, y, prnWidth);
 
@@ -626,7 +634,7 @@ namespace Torvevio.Printing.Core
                 printSettings = GetDefaultPrintSettings();
 
             var prnWidth = printerWidth.GetPrnWidth();
-            var Settings = PrintModelSettings.GetModel2(printSettings);
+            using var Settings = PrintModelSettings.GetModel2(printSettings);
             var x = 10;
             var y = e.PrintLogo(logo, Height, prnWidth);
             var str = string.Empty;
@@ -743,7 +751,9 @@ namespace Torvevio.Printing.Core
             // height.
             printStr(e, x, height, prnWidth, strValue, font, brush, stringFormats.stringFormat_right, rightMargin);
             // ajustar espacio sin finalizar linea
-            return printStr(e, x, height, prnWidth - (int)res.Width, field, font, brush, stringFormats.stringFormat_left);
+            var y = printStr(e, x, height, prnWidth - (int)res.Width, field, font, brush, stringFormats.stringFormat_left);
+            if (Bold) font.Dispose();
+            return y;
         }
         /// <summary>
         /// Pads the string with five trailing spaces.
@@ -851,9 +861,9 @@ namespace Torvevio.Printing.Core
         /// </summary>
         private static int PrintGroupedProducts(this PrintPageEventArgs e, ProductsGroup[] productsGroups, CURRENCIES currency, int prnWidth, PrintModelSettings settings, int startX, int y, bool show_price_per_unit)
         {
-            // SelectMany runs before the null check below, so a null group array, or a group whose
-            // products is null, fails here before anything is drawn.
-            var products = productsGroups.SelectMany(g => g.products, (ProductsGroup g, Products p) => p);
+            // SelectMany runs before the null check below, so a null group array fails here before
+            // anything is drawn; a group whose products is null adds no products.
+            var products = productsGroups.SelectMany(g => g.products ?? new Products[0], (ProductsGroup g, Products p) => p);
             var fields = GetFieldPos(startX, products, e.Graphics, prnWidth, settings, show_price_per_unit);
             y = PrintProductHeader(e, settings, fields, y, prnWidth, show_price_per_unit);
             if (productsGroups != null)
