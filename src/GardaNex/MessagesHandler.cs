@@ -61,7 +61,7 @@ namespace GardaNex
                         if (item.model == 5 && !MessagesQueue.Any(m => m.printer == item.printer))
                         {
                             this.logger.Log("Mensaje de abrir cajón recibido.");
-                            if (PrinterExits(item.printer))
+                            if (PrinterExists(item.printer))
                             {
                                 this.logger.Log($"Abriendo el cajón de la impresora {item.printer} puerto: {item.cashierData.port} pulso: {item.cashierData.pulse} ..");
                                 // Unknown printer names make the drawer request drop silently,
@@ -144,7 +144,7 @@ namespace GardaNex
         {
             if (message.model == 5)//abrir cajon
             {
-                if (PrinterExits(message.printer))
+                if (PrinterExists(message.printer))
                 {
                     this.logger.Log($"Abriendo el cajón de la impresora {message.printer} puerto: {message.cashierData.port} pulso: {message.cashierData.pulse} ..");
                     message.printer.OpenChashier((byte)message.cashierData.port, (byte)message.cashierData.pulse);
@@ -153,7 +153,7 @@ namespace GardaNex
             else
             {
                 this.logger.Log("Trabajo de impresión recibido. Impresora: " + message.printer);
-                if (PrinterExits(message.printer))
+                if (PrinterExists(message.printer))
                 {
                     // Unknown or null names fall back to the system default printer.
                     printDocument.PrinterSettings.PrinterName = message.printer;
@@ -172,7 +172,7 @@ namespace GardaNex
             }
         }
 
-        private static bool PrinterExits(string printer)
+        private static bool PrinterExists(string printer)
         {
             if (printer == null) return false;
 

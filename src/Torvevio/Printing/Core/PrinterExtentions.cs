@@ -824,8 +824,8 @@ namespace Torvevio.Printing.Core
             {
                 var maxPrice = products.Max(p => p.price);
                 var unitaryMaxPrice = products.Max(p => p.unitary_price);
-                impWidth = getItemRight(graphics, prnWidth, settings, "Imp", maxPrice);
-                pvpWidth = getItemRight(graphics, prnWidth, settings, " PVP", unitaryMaxPrice);
+                impWidth = getItemWidth(graphics, prnWidth, settings, "Imp", maxPrice);
+                pvpWidth = getItemWidth(graphics, prnWidth, settings, " PVP", unitaryMaxPrice);
             }
             // The amount column ends 4 pixels inside the printable width. Example: prnWidth 285
             // gives Imp 281. With impWidth 40 and pvpWidth 45, pvp is 241 and the description ends
@@ -848,7 +848,7 @@ namespace Torvevio.Printing.Core
         /// Returns the width a price column needs: the larger of its header text in the header font
         /// and the widest price, with a leading space, in the body font.
         /// </summary>
-        private static int getItemRight(Graphics graphics, int prnWidth, PrintModelSettings settings, string str, double maxPrice)
+        private static int getItemWidth(Graphics graphics, int prnWidth, PrintModelSettings settings, string str, double maxPrice)
         {
             var textSize = graphics.MeasureString(str, settings.HeaderFont, prnWidth);
             var priceSize = graphics.MeasureString(string.Format(" {0}", maxPrice.ToNumericString()), settings.BodyFont, prnWidth);
