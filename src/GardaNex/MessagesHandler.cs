@@ -38,7 +38,7 @@ namespace GardaNex
             this.semaphore = new SemaphoreSlim(1);
             MessagesQueue = new Queue<Message>();
             printDocument = new PrintDocument();
-            printDocument.PrintPage += new PrintPageEventHandler(pd_PrintPage);
+            printDocument.PrintPage += pd_PrintPage;
             // Starts the endless polling loop once per handler.
             processQueueTask = this.ProcessQueue();
         }
@@ -48,7 +48,7 @@ namespace GardaNex
         /// </summary>
         public void ProsessMessages(MessageWraper message)
         {
-            var task = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -111,12 +111,11 @@ namespace GardaNex
                                 semaphore.Wait();
                                 try
                                 {
-                                    var message = MessagesQueue.Dequeue();
                                     // Must be set before Print, since the page handler reads this
                                     // field.
-                                    this.message = message;
+                                    this.message = MessagesQueue.Dequeue();
 
-                                    ProcessMessage(message);
+                                    ProcessMessage(this.message);
                                 }
                                 finally
                                 {
@@ -160,8 +159,7 @@ namespace GardaNex
                 }
                 else
                 {
-                    PrinterSettings printerSettings = new PrinterSettings();
-                    printDocument.PrinterSettings.PrinterName = printerSettings.PrinterName;
+                    printDocument.PrinterSettings.PrinterName = new PrinterSettings().PrinterName;
                 }
                 for (int i = 0; i < message.printer_qty; i++)
                 {

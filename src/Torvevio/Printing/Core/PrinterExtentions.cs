@@ -176,8 +176,8 @@ namespace Torvevio.Printing.Core
                 show_header = true,
                 show_price_per_unit = true,
                 show_total_price = true,
-                header_font = new FontSettings() { name = "Arial", size = 11, style = System.Drawing.FontStyle.Bold },
-                details_font = new FontSettings() { name = "Arial", size = 9, style = System.Drawing.FontStyle.Regular }
+                header_font = new FontSettings() { name = "Arial", size = 11, style = FontStyle.Bold },
+                details_font = new FontSettings() { name = "Arial", size = 9, style = FontStyle.Regular }
             };
         }
 
@@ -367,8 +367,7 @@ namespace Torvevio.Printing.Core
             y += PrintRaya(e, Settings, y, prnWidth, 15);
 
             // productos
-            int yy = y;
-            yy = PrintProducts(e, data.products, currency, prnWidth, Settings, 5, yy, printSettings.show_price_per_unit, true);
+            int yy = PrintProducts(e, data.products, currency, prnWidth, Settings, 5, y, printSettings.show_price_per_unit, true);
 
             // PROPINA, IVA, TIP, COMENSALES....
             PrintFooter(e, data, prnWidth, currency, Settings, yy);
@@ -471,8 +470,7 @@ namespace Torvevio.Printing.Core
         /// </summary>
         private static int PrintRaya(PrintPageEventArgs e, PrintModelSettings Settings, int y, int prnWidth, int x = 3)
         {
-            StringFormat stringFormatLeft = stringFormats.stringFormat_left;
-            return e.PrintRaya(Settings, y, prnWidth, stringFormatLeft, 0, x);
+            return e.PrintRaya(Settings, y, prnWidth, stringFormats.stringFormat_left, 0, x);
         }
 
         private static int PrintRaya(this PrintPageEventArgs e, PrintModelSettings Settings, int y, int prnWidth, StringFormat stringFormat, float vshift, int x = 3)
@@ -588,8 +586,7 @@ namespace Torvevio.Printing.Core
             y += PrintRaya(e, Settings, y, prnWidth, 15);
 
             // productos
-            int yy = y;
-            yy = PrintProducts(e, data.products, currency, prnWidth, Settings, 5, yy, printSettings.show_price_per_unit, false);
+            int yy = PrintProducts(e, data.products, currency, prnWidth, Settings, 5, y, printSettings.show_price_per_unit, false);
 
             // PROPINA, IVA, TIP, COMENSALES....
             PrintFooter(e, data, prnWidth, currency, Settings, yy);
@@ -770,17 +767,11 @@ namespace Torvevio.Printing.Core
         }
         private static int printStr(PrintPageEventArgs e, PrintModelSettings Settings, int x,  int y, int prnWidth, string str)
         {
-            var format = stringFormats.stringFormat_left;
-            var font = Settings.BodyFont;
-            var brush = Settings.Brush;
-            return printStr(e, x, y, prnWidth, str, font, brush, format);
+            return printStr(e, x, y, prnWidth, str, Settings.BodyFont, Settings.Brush, stringFormats.stringFormat_left);
         }
         private static int printRightAlignedStr(PrintPageEventArgs e, PrintModelSettings Settings, int x, int y, int prnWidth, string str, int rightMargin = 15)
         {
-            var font = Settings.BodyFont;
-            var brush = Settings.Brush;
-            var format = stringFormats.stringFormat_right;
-            return printStr(e, x, y, prnWidth, str, font, brush, format, rightMargin);
+            return printStr(e, x, y, prnWidth, str, Settings.BodyFont, Settings.Brush, stringFormats.stringFormat_right, rightMargin);
         }
         /// <summary>
         /// Draws str in a box that starts at x and ends rightMargin before prnWidth, then returns
@@ -863,7 +854,7 @@ namespace Torvevio.Printing.Core
         {
             // SelectMany runs before the null check below, so a null group array fails here before
             // anything is drawn; a group whose products is null adds no products.
-            var products = productsGroups.SelectMany(g => g.products ?? new Products[0], (ProductsGroup g, Products p) => p);
+            var products = productsGroups.SelectMany(g => g.products ?? new Products[0]);
             var fields = GetFieldPos(startX, products, e.Graphics, prnWidth, settings, show_price_per_unit);
             y = PrintProductHeader(e, settings, fields, y, prnWidth, show_price_per_unit);
             if (productsGroups != null)
@@ -1035,8 +1026,7 @@ namespace Torvevio.Printing.Core
             // port picks the drawer connector, and pulseWidth and 200 are the pulse on and off
             // times. They are sent raw, so the printer driver does not render them as text.
             byte[] data = { 27, (byte)'p', port, pulseWidth, 200 };
-            var res = NTools.Extentions.Printer.RawPrinterHelper.SendBytesToPrinter(printer, data);
-            return res;
+            return NTools.Extentions.Printer.RawPrinterHelper.SendBytesToPrinter(printer, data);
         }
     }
 }
