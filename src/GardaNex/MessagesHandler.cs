@@ -8,7 +8,6 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 
 namespace GardaNex
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.IO;
 using System.Threading;
-using System.Windows;
 
 namespace GardaNex
 {

@@ -1,5 +1,3 @@
-using GardaNex.Settings;
-
 namespace Torvevio.Printing.Core.Protocol
 {
     /// <summary>
